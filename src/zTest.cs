@@ -1,0 +1,19 @@
+using UnityEngine;
+
+public class zTest
+{
+
+    private GameObject dd;
+    void Start()
+    {
+        Debug.Log("zTest");
+    }
+    void Update()
+    {
+    }
+    public void Fun()
+    {
+        Debug.Log("zTest Fun");
+    }
+
+}
