@@ -75,6 +75,7 @@ public class Manager : MonoBehaviour
 	
 		//--------------------------
 		GetComponent<Language> ().LoadLanguage ();		
+		SetLanguegeHavePoint ();
 		SaveManager.Instance.InitSaveManager();
 		SoundManager.Instance.Init();
 		BlockController.Instance.LevelSelectORRestartBT(SaveData.bestLevel);
@@ -408,12 +409,13 @@ public class Manager : MonoBehaviour
 		// The current level is parsed from the on-screen label, so that label must hold only
 		// digits.
 		int level = int.Parse (canvasGameUI.transform.Find ("Level").Find ("Text").GetComponent<Text> ().text);
+		// The 3-second lock is applied only when ButtonLevelSelect actually restarted the level, so
+		// the charges are read before it spends one, as its own check does.
+		int resetRemain = SaveData.resetRemain;
 		ButtonLevelSelect (level);
-		// The 3-second lock is applied only when ButtonLevelSelect actually restarted the level.
-		// That matches the charge check it made, which comes before the decrement.
 		if (level == SaveData.bestLevel) 
 		{			
-			if (SaveData.resetRemain > 0) 
+			if (resetRemain > 0) 
 			{
 				StartCoroutine (ButtonResetLock());
 			}

@@ -429,11 +429,8 @@ public class MapCreate : MonoBehaviour
 		if (block [y, x].hint == -1) {
 			block [y, x].hint = count;
 			count++;
-		} else if (block [y, x].hint > 10) {
-			block [y, x].hint = block [y, x].hint + (count * 100);
-			count++;
 		} else {
-			block [y, x].hint = block [y, x].hint + (count * 10);
+			block [y, x].hint = block [y, x].hint * 10 + count;
 			count++;
 		}
 		// The counter is advanced past 9 here; the next SetHint then refuses until ButtonHintCount
