@@ -122,6 +122,7 @@ public class Manager : MonoBehaviour
 		SaveData.bannerAd = true;
 
 		SaveManager.Instance.SaveToConsole ();
+		SetLanguegeHavePoint ();
 
 		//레벨버튼 초기화		
 		BlockController.Instance.LevelSelectORRestartBT(SaveData.bestLevel);

@@ -49,6 +49,10 @@ namespace Player
             {
                 Grow(ui, button).gameObject.AddComponent<ButtonNormalAnimation>();
             }
+            Transform languages = ui.Find("SettingWindow").Find("ToggleGroup");
+            ToggleGroup group = languages.gameObject.AddComponent<ToggleGroup>();
+            languages.Find("ToggleKor").GetComponent<Toggle>().group = group;
+            languages.Find("ToggleEng").GetComponent<Toggle>().group = group;
             foreach (string window in closedAtStart)
             {
                 Grow(ui, window).gameObject.SetActive(false);

@@ -27,9 +27,37 @@ namespace UnityEngine.UI
     {
     }
 
+    public class ToggleGroup : Behaviour
+    {
+    }
+
+    /// <summary>Turning one toggle of a group on turns the others of that group off.</summary>
     public class Toggle : Selectable
     {
-        public bool isOn;
+        public ToggleGroup group;
+        bool on;
+
+        public bool isOn
+        {
+            get { return on; }
+            set
+            {
+                on = value;
+                if (value && group != null)
+                {
+                    foreach (Transform t in group.transform.children)
+                    {
+                        foreach (Component c in t.gameObject.components)
+                        {
+                            if (c is Toggle other && other != this && other.group == group)
+                            {
+                                other.on = false;
+                            }
+                        }
+                    }
+                }
+            }
+        }
     }
 
     public class InputField : Selectable
