@@ -1649,8 +1649,7 @@ public class BlockController : MonoBehaviour
 
                 if (SaveData.bannerAd)
                 {
-                    // Ads only apply once the best level is 24 or more. Reaching exactly 24 also
-                    // turns the banner on.
+                    // Ads only apply once the best level is 24 or more.
                     if (SaveData.bestLevel >= 24)
                     {
                         if (adCount == 2)
@@ -1662,12 +1661,6 @@ public class BlockController : MonoBehaviour
                         {
                             adCount++;
                         }
-
-                        if (SaveData.bestLevel == 24)
-                        {
-                            //베너 켜기
-                            Manager.Instance.BannerSet();
-                        }
                     }
                 }
 
@@ -1675,6 +1668,13 @@ public class BlockController : MonoBehaviour
                 Manager.Instance.ClearWindowOpen(SaveData.bestLevel);
                 SaveData.bestLevel = nextLevel;
                 SaveManager.Instance.SaveToConsole();
+
+                // Reaching exactly 24 turns the banner on.
+                if (SaveData.bestLevel == 24)
+                {
+                    //베너 켜기
+                    Manager.Instance.BannerSet();
+                }
 
                 yield return new WaitForSeconds(6f);
             }
