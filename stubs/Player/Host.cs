@@ -131,11 +131,6 @@ namespace Player
             return go;
         }
 
-        static void AddComponent(this GameObject go, Type type)
-        {
-            typeof(GameObject).GetMethod("AddComponent").MakeGenericMethod(type).Invoke(go, null);
-        }
-
         public static void Frames(int count)
         {
             for (int i = 0; i < count; i++)
@@ -182,11 +177,6 @@ namespace Player
         public static Component Find(string typeName)
         {
             return All().SelectMany(g => g.components).FirstOrDefault(c => c.GetType().Name == typeName);
-        }
-
-        public static T Find<T>() where T : Component
-        {
-            return (T)Find(typeof(T).Name);
         }
 
         /// <summary>The board as shown: a row a line, numbers and '.' for empty cells.</summary>

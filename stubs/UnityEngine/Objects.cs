@@ -109,7 +109,7 @@ namespace UnityEngine
             return (T)AddComponent(typeof(T));
         }
 
-        Component AddComponent(Type type)
+        internal Component AddComponent(Type type)
         {
             Component c = (Component)Activator.CreateInstance(type);
             c.gameObject = this;
