@@ -278,7 +278,25 @@ namespace Player
             return true;
         }
 
-        /// <summary>What a button wired to Type.Method does: call it on the scene's component.</summary>
+        // The scene's buttons that the game switches off, by the method each is wired to.
+        static readonly Dictionary<string, string> wiredButtons = new Dictionary<string, string>
+        {
+            { "Manager.ButtonReset", "CanvasGameUI/Reset" },
+            { "Manager.ShopWindowFreeGold", "CanvasGameUI/ShopWindow/ButtonFreeGold" },
+            { "Purchaser.BuyAdBlocReset", "CanvasGameUI/ShopWindow/ButtonReset" },
+            { "Purchaser.BuyAdBlocHint", "CanvasGameUI/ShopWindow/ButtonHint" },
+            { "Purchaser.BuyAdBlocBanner", "CanvasGameUI/ShopWindow/ButtonAD" },
+            { "TutorialsManager.ButtonLeft", "CanvasGameUI/TutorialsWindow/miniBar/left" },
+            { "TutorialsManager.ButtonRight", "CanvasGameUI/TutorialsWindow/miniBar/right" },
+        };
+
+        // Reached only through a paid purchase (Purchaser.ProcessPurchase), never by a button.
+        static readonly string[] storeOnly = { "Manager.AdRemoveReset", "Manager.AdRemoveHint", "Manager.AdRemoveBanner" };
+
+        /// <summary>
+        /// What a click on the button wired to Type.Method does: call it on the scene's component,
+        /// unless that button is off. Methods that only the store reaches are refused.
+        /// </summary>
         public static object Call(string typeName, string methodName, params string[] args)
         {
             Component target = Find(typeName);
@@ -286,9 +304,23 @@ namespace Player
             {
                 throw new ArgumentException("no " + typeName + " in the scene");
             }
-            MethodInfo method = target.GetType().GetMethods().First(m => m.Name == methodName && m.GetParameters().Length == args.Length);
-            object[] values = method.GetParameters().Select((p, i) => Convert.ChangeType(args[i], p.ParameterType, CultureInfo.InvariantCulture)).ToArray();
-            object result = method.Invoke(target, values);
+            string name = typeName + "." + methodName;
+            GameObject button = wiredButtons.TryGetValue(name, out string path) ? Lookup(path) : null;
+            object result;
+            if (storeOnly.Contains(name))
+            {
+                result = name + " is granted only by the store, after a paid purchase";
+            }
+            else if (button != null && !button.GetComponent<Button>().interactable)
+            {
+                result = "the button " + path + " is off: nothing happens";
+            }
+            else
+            {
+                MethodInfo method = target.GetType().GetMethods().First(m => m.Name == methodName && m.GetParameters().Length == args.Length);
+                object[] values = method.GetParameters().Select((p, i) => Convert.ChangeType(args[i], p.ParameterType, CultureInfo.InvariantCulture)).ToArray();
+                result = method.Invoke(target, values);
+            }
             EngineLoop.Frame();
             return result;
         }
