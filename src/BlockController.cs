@@ -470,7 +470,8 @@ public class BlockController : MonoBehaviour
     }
 
     /// <summary>
-    /// Clears ripple ordering and event marks for the current board before a new tap is processed.
+    /// Clears ripple ordering and event marks on all 11x11 cells before a new tap is processed,
+    /// because the previous level may have been larger.
     /// </summary>
     private void ResetWaveData()
     {
@@ -480,9 +481,9 @@ public class BlockController : MonoBehaviour
         {
             isEventWave[i] = false;
         }
-        for (int y = 0; y < gameSize; y++)
+        for (int y = 0; y < gameSizeMax; y++)
         {
-            for (int x = 0; x < gameSize; x++)
+            for (int x = 0; x < gameSizeMax; x++)
             {
                 block[y, x].eventNum = -1;
                 block[y, x].waveOrder = -1;

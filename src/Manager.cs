@@ -323,7 +323,10 @@ public class Manager : MonoBehaviour
 		case 1:
 			mapCreate.SaveLevel();
 			levelMapLoadText.text = levelSaveText.text;
-			levelGameLoadText.text = levelSaveText.text;
+			if (levelGameLoadText != null)
+			{
+				levelGameLoadText.text = levelSaveText.text;
+			}
 			break;	
 		case 2:			
 			mapCreate.LoadLevel ();	
@@ -715,11 +718,11 @@ public class Manager : MonoBehaviour
 
 	void ShopWindowFreeGoldSet ()
 	{
-		// Only the day of the month is compared, so any change of date resets the 5 daily views.
-		if (System.DateTime.Now.Day != SaveData.dayBefore) 
+		// The date is compared as a day number, so any change of date resets the 5 daily views.
+		if (System.DateTime.Today.Ticks / System.TimeSpan.TicksPerDay != SaveData.dayBefore) 
 		{
 			SaveData.dayViewCount = 0;
-			SaveData.dayBefore = System.DateTime.Now.Day;
+			SaveData.dayBefore = (int)(System.DateTime.Today.Ticks / System.TimeSpan.TicksPerDay);
 		}
 		
 		// At 5 views the button is disabled, and a countdown to midnight is shown while the shop

@@ -337,13 +337,8 @@ public class MapCreate : MonoBehaviour
 				{
 					block[i,j].csText.text = string.Empty;
 				}
+				ShowHint (i, j);
 			}
-		}
-		// Each ShowHintData call reveals at most one mark, the next in order, so nine calls reveal
-		// marks 1 to 9. hintCount is reset to 1 by InitLevel, which LoadLevel calls first.
-		for (int i = 0; i < 9; i++)
-		{
-			ShowHintData ();
 		}
 	}
 

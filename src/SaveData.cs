@@ -22,7 +22,7 @@ public class SaveData
 
     //day view count
     public static int dayViewCount = 0;
-    //today number Date.Now.Day
+    //today number, days since DateTime.MinValue
     public static int dayBefore;
 
 

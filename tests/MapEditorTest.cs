@@ -147,7 +147,7 @@ public class MapEditorTest : SceneTest
     }
 
     [Fact]
-    public void HintMarksPackOldestFirstUpToThreeAndCountNineThenDeleteClearsThem()
+    public void HintMarksPackOldestFirstUpToThreeCountNineLoadWithGapsThenDeleteClearsThem()
     {
         Start(editor: true);
         Run("call Manager.ButtonMapMode 1");
@@ -179,6 +179,11 @@ public class MapEditorTest : SceneTest
         Run("call Manager.ButtonMap 1");
         Assert.Equal(247, (int)MapFile()["8"]["hint"][0]);
         Assert.Equal(9, (int)MapFile()["8"]["hint"][6]);
+        Start(editor: true);
+        Run("set CanvasMap/LoadLevelText 8");
+        Run("call Manager.ButtonMap 2");
+        Assert.Equal("247", Marks(0, 0));
+        Assert.Equal("9", Marks(1, 1));
 
         Run("set CanvasMap/HintDelete true");
         Run("edit 0 0");

@@ -205,7 +205,7 @@ public class ShopTest : SceneTest
     public void FreeGoldLimitHoldsOnReopeningEndsWithTheDayAndPaysOnlyForAShowing()
     {
         SaveData.dayViewCount = 5;
-        SaveData.dayBefore = DateTime.Now.Day;
+        SaveData.dayBefore = (int)(DateTime.Today.Ticks / TimeSpan.TicksPerDay);
         Start();
         Host.Wait(5);
         Run("call Manager.ShopWindowOpen");
