@@ -141,7 +141,7 @@ public class Manager : MonoBehaviour
 	
 	void CreateLevelBT()
 	{
-		Transform okb = GameObject.Find ("CanvasGameUI").transform.Find ("LevelSelectWindow").Find ("Viewport").Find ("Content");
+		Transform content = GameObject.Find ("CanvasGameUI").transform.Find ("LevelSelectWindow").Find ("Viewport").Find ("Content");
 		int levelnum = 0;
 		// The 999 bound is never reached: the inner check returns once levelBT.Length buttons
 		// exist, which gives 44 full rows of 5 for 220 levels.
@@ -149,9 +149,9 @@ public class Manager : MonoBehaviour
 		{
 			for (int x = 0; x < 5; x++) 
 			{
-				levelBT [levelnum] = Instantiate (levelBTOrigin) as GameObject;
+				levelBT [levelnum] = Instantiate (levelBTOrigin);
 				levelBT [levelnum].transform.Find ("Text").GetComponent<Text> ().text = (levelnum + 1).ToString ();
-				levelBT [levelnum].transform.SetParent (okb);
+				levelBT [levelnum].transform.SetParent (content);
 				levelBT [levelnum].GetComponent<RectTransform> ().localScale = new Vector3 (1, 1, 1);				
 				// The grid uses an 84-unit pitch. For example, index 6 (level 7) sits at x=1, y=1,
 				// so its position is (146, -198).
@@ -471,10 +471,10 @@ public class Manager : MonoBehaviour
 	/// </summary>
 	IEnumerator LevelSelectOpenColorHighlight()
 	{
-		Image ob1 = canvasGameUI.transform.Find ("Level").Find ("Image").GetComponent<Image> ();
-		Text ob2 = canvasGameUI.transform.Find ("Level").Find ("Text").GetComponent<Text> ();
-		Color colorImage = ob1.color;
-		Color colorText = ob2.color;
+		Image levelImage = canvasGameUI.transform.Find ("Level").Find ("Image").GetComponent<Image> ();
+		Text levelText = canvasGameUI.transform.Find ("Level").Find ("Text").GetComponent<Text> ();
+		Color colorImage = levelImage.color;
+		Color colorText = levelText.color;
 		Color hColor = new Color32 (99, 124, 180, 255);
 
 		yield return new WaitForSeconds (0.2f);
@@ -487,8 +487,8 @@ public class Manager : MonoBehaviour
 		{
 			speed += Time.deltaTime * inc;
 
-			ob1.color = Color.Lerp (ob1.color, hColor, speed);
-			ob2.color = Color.Lerp (ob2.color, hColor, speed);
+			levelImage.color = Color.Lerp (levelImage.color, hColor, speed);
+			levelText.color = Color.Lerp (levelText.color, hColor, speed);
 			yield return null;
 		}
 
@@ -498,12 +498,12 @@ public class Manager : MonoBehaviour
 		while (speed < 1) {
 			speed += Time.deltaTime * inc;
 			
-			ob1.color = Color.Lerp (ob1.color, colorImage, speed);
-			ob2.color = Color.Lerp (ob2.color, colorText, speed);
+			levelImage.color = Color.Lerp (levelImage.color, colorImage, speed);
+			levelText.color = Color.Lerp (levelText.color, colorText, speed);
 			yield return null;
 		}
-		ob1.color = colorImage;
-		ob2.color = colorText;
+		levelImage.color = colorImage;
+		levelText.color = colorText;
 	}
 	
 	void LevelSelectEnableColor()
@@ -640,12 +640,12 @@ public class Manager : MonoBehaviour
 	
 	void UpgradeWindowDataSet()
 	{
-		Transform okb = canvasGameUI.transform.Find ("UpgradeWindow");
-		okb.Find ("Gold").Find ("Text").GetComponent<Text> ().text = SaveData.gold.ToString ();
-		GameObject.Find ("ManagerETC").GetComponent<GoldRandomCountDown> ().GoldRandomCountDataSet (okb.Find ("ButtonClearGold").Find ("min_gold"), okb.Find ("ButtonClearGold").Find ("max_gold"), 0);
-		okb.Find ("ButtonReset").Find ("gold").Find ("Text").GetComponent<Text> ().text = GetUpgradeGold(SaveData.resetLevel).ToString();
-		okb.Find ("ButtonHint").Find ("gold").Find ("Text").GetComponent<Text> ().text = (GetUpgradeGold(SaveData.hintLevel) * 3).ToString();
-		okb.Find ("ButtonClearGold").Find ("gold").Find ("Text").GetComponent<Text> ().text = "690";
+		Transform upgradeWindow = canvasGameUI.transform.Find ("UpgradeWindow");
+		upgradeWindow.Find ("Gold").Find ("Text").GetComponent<Text> ().text = SaveData.gold.ToString ();
+		GameObject.Find ("ManagerETC").GetComponent<GoldRandomCountDown> ().GoldRandomCountDataSet (upgradeWindow.Find ("ButtonClearGold").Find ("min_gold"), upgradeWindow.Find ("ButtonClearGold").Find ("max_gold"), 0);
+		upgradeWindow.Find ("ButtonReset").Find ("gold").Find ("Text").GetComponent<Text> ().text = GetUpgradeGold(SaveData.resetLevel).ToString();
+		upgradeWindow.Find ("ButtonHint").Find ("gold").Find ("Text").GetComponent<Text> ().text = (GetUpgradeGold(SaveData.hintLevel) * 3).ToString();
+		upgradeWindow.Find ("ButtonClearGold").Find ("gold").Find ("Text").GetComponent<Text> ().text = "690";
 		SetLanguegeHavePoint();
 	}
 
@@ -653,24 +653,24 @@ public class Manager : MonoBehaviour
 	{
 		float speed = 0;
 		float inc = 1.2f;
-		Image ob1 = canvasGameUI.transform.Find("UpgradeWindow").Find("NoGoldMSG").GetComponent<Image>();
-		Text ob2 = canvasGameUI.transform.Find("UpgradeWindow").Find("NoGoldMSG").Find("Text").GetComponent<Text>();
+		Image msgImage = canvasGameUI.transform.Find("UpgradeWindow").Find("NoGoldMSG").GetComponent<Image>();
+		Text msgText = canvasGameUI.transform.Find("UpgradeWindow").Find("NoGoldMSG").Find("Text").GetComponent<Text>();
 		
-		Color ob1Alpha0 = new Color(ob1.color.r, ob1.color.g, ob1.color.b, 0);
+		Color msgImageAlpha0 = new Color(msgImage.color.r, msgImage.color.g, msgImage.color.b, 0);
 		// 204/255 is an alpha of 0.8, the peak opacity of the message.
-		Color ob1Alpha1 = new Color(ob1.color.r, ob1.color.g, ob1.color.b, 204/255f);
-		Color ob2Alpha0 = new Color(ob2.color.r, ob2.color.g, ob2.color.b, 0);
-		Color ob2Alpha1 = new Color(ob2.color.r, ob2.color.g, ob2.color.b, 204/255f);
+		Color msgImageAlpha1 = new Color(msgImage.color.r, msgImage.color.g, msgImage.color.b, 204/255f);
+		Color msgTextAlpha0 = new Color(msgText.color.r, msgText.color.g, msgText.color.b, 0);
+		Color msgTextAlpha1 = new Color(msgText.color.r, msgText.color.g, msgText.color.b, 204/255f);
 
 		canvasGameUI.transform.Find("UpgradeWindow").Find("NoGoldMSG").gameObject.SetActive(true);
-		ob1.color = ob1Alpha0;
-		ob2.color = ob2Alpha0;
+		msgImage.color = msgImageAlpha0;
+		msgText.color = msgTextAlpha0;
 		
 		while (speed < 1)
 		{
 			speed += Time.deltaTime * inc;
-			ob1.color = Color.Lerp(ob1.color, ob1Alpha1, speed);
-			ob2.color = Color.Lerp(ob2.color, ob2Alpha1, speed);
+			msgImage.color = Color.Lerp(msgImage.color, msgImageAlpha1, speed);
+			msgText.color = Color.Lerp(msgText.color, msgTextAlpha1, speed);
 			yield return null;
 		}
 		
@@ -679,8 +679,8 @@ public class Manager : MonoBehaviour
 		while (speed < 1)
 		{
 			speed += Time.deltaTime * inc;
-			ob1.color = Color.Lerp(ob1.color, ob1Alpha0, speed);
-			ob2.color = Color.Lerp(ob2.color, ob2Alpha0, speed);
+			msgImage.color = Color.Lerp(msgImage.color, msgImageAlpha0, speed);
+			msgText.color = Color.Lerp(msgText.color, msgTextAlpha0, speed);
 			yield return null;
 		}
 
@@ -1244,11 +1244,11 @@ public class Manager : MonoBehaviour
 	IEnumerator Logo()
 	{
 		canvasGameUI.transform.Find("Logo").gameObject.SetActive(true);
-		Image ob1 = canvasGameUI.transform.Find("Logo").GetComponent<Image>();
-		Image ob2 = canvasGameUI.transform.Find("Logo").Find("Image").GetComponent<Image>();
+		Image logo = canvasGameUI.transform.Find("Logo").GetComponent<Image>();
+		Image logoImage = canvasGameUI.transform.Find("Logo").Find("Image").GetComponent<Image>();
 
-		ob1.color = new Color32(255, 255, 244, 255);
-		ob2.color = new Color32(255, 255, 255, 255);
+		logo.color = new Color32(255, 255, 244, 255);
+		logoImage.color = new Color32(255, 255, 255, 255);
 		Color endColor = new Color(1, 1, 1, 0);
 		yield return new WaitForSeconds(3.0f);
 		float speed = 0;
@@ -1256,8 +1256,8 @@ public class Manager : MonoBehaviour
 		while (speed < 1)
 		{
 			speed += Time.deltaTime * inc;
-			ob1.color = Color.Lerp(ob1.color, endColor, speed);
-			ob2.color = Color.Lerp(ob2.color, endColor, speed);
+			logo.color = Color.Lerp(logo.color, endColor, speed);
+			logoImage.color = Color.Lerp(logoImage.color, endColor, speed);
 			yield return null;
 		}
 		canvasGameUI.transform.Find("Logo").gameObject.SetActive(false);
