@@ -19,8 +19,7 @@ public class ButtonAnimation : MonoBehaviour, IPointerUpHandler, IPointerDownHan
 		StartCoroutine("UIZoomOutAnimation");
 	}
 	IEnumerator UIZoomInAnimation(){
-		Transform ob = this.transform;
-		RectTransform rect = ob.GetComponent<RectTransform>();
+		RectTransform rect = GetComponent<RectTransform>();
 		float speed = 3.4f;
 		// Three phases: grow to 1.14, fall to 0.9, rise to 1. Each loop tests only the x scale, so
 		// x and y must start equal.
@@ -42,8 +41,7 @@ public class ButtonAnimation : MonoBehaviour, IPointerUpHandler, IPointerDownHan
 		rect.localScale = new Vector2(1, 1);
 	}
 	IEnumerator UIZoomOutAnimation(){
-		Transform ob = this.transform;
-		RectTransform rect = ob.GetComponent<RectTransform>();
+		RectTransform rect = GetComponent<RectTransform>();
 		float speed = 3f;
 		while(rect.localScale.x>0.8f){
 			rect.localScale = new Vector2(rect.localScale.x-speed*Time.deltaTime, rect.localScale.y-speed*Time.deltaTime);

@@ -22,8 +22,7 @@ public class ButtonNormalAnimation : MonoBehaviour, IPointerUpHandler, IPointerD
 		}
 	}
 	IEnumerator UIZoomInAnimation(){
-		Transform ob = this.transform;
-		RectTransform rect = ob.GetComponent<RectTransform>();
+		RectTransform rect = GetComponent<RectTransform>();
 		float speed = 0.4f;
 		// Slow regrowth: from 0.96 at 0.4 per second it takes about 0.1 s to reach 1.
 		while(rect.localScale.x<1f){
@@ -33,8 +32,7 @@ public class ButtonNormalAnimation : MonoBehaviour, IPointerUpHandler, IPointerD
 		rect.localScale = new Vector2(1, 1); 
 	}
 	IEnumerator UIZoomOutAnimation(){
-		Transform ob = this.transform;
-		RectTransform rect = ob.GetComponent<RectTransform>();
+		RectTransform rect = GetComponent<RectTransform>();
 		float speed = 1.4f;
 		while(rect.localScale.x>0.96f){
 			rect.localScale = new Vector2(rect.localScale.x-speed*Time.deltaTime, rect.localScale.y-speed*Time.deltaTime);
