@@ -8,8 +8,6 @@ using System.Text;
 /// style.
 /// </summary>
 public class GoldChangeAnimation : MonoBehaviour {
-	public GoldChangeAnimation(){}
-	
 	public void GoldChange(Text ob){
 		// Any running roll is cancelled so two rolls never write into the same label at once.
 		StopAllCoroutines();

@@ -10,8 +10,6 @@ public class Language : MonoBehaviour {
 	public TextAsset languageData;
 	GameObject canvasGameUI;
 
-	public Language () {}
-
 	public void LoadLanguage(){
 		Transform window = null;
 		canvasGameUI = GameObject.Find("CanvasGameUI");

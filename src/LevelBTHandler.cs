@@ -5,8 +5,6 @@ using UnityEngine.UI;
 /// Level-select button whose label doubles as the level number.
 /// </summary>
 public class LevelBTHandler : MonoBehaviour {
-	public LevelBTHandler(){}
-
 	public void ButtonRun(){
 		// The label must be a plain integer; int.Parse throws on anything else, including an empty
 		// label.
