@@ -212,7 +212,7 @@ public class MapCreate : MonoBehaviour
 		int padding = 30;
 		int count = 0;
 		string key_n = string.Empty;
-		string key_origin = string.Empty;;
+		string key_origin = string.Empty;
 		// Copies levels 116 to 190 from the asset into keys 146 to 220 in the disk file,
 		// overwriting any levels already at those keys.
 		for (int k = 190; k > 115; k--)
@@ -409,8 +409,7 @@ public class MapCreate : MonoBehaviour
 	/// </summary>
 	void SetHint(int y, int x)
 	{
-		int count = -1;
-		count = int.Parse (canvasMap.transform.Find ("HintCount").Find ("Text").GetComponent<Text> ().text);
+		int count = int.Parse (canvasMap.transform.Find ("HintCount").Find ("Text").GetComponent<Text> ().text);
 		// The counter label supplies the next mark number, and its text must parse as an int.
 		if (count > 9) {
 			Debug.LogError ("hint... max 9");

@@ -36,7 +36,7 @@ public class SaveManager : MonoBehaviour
     public void SaveToConsole()
     {
         //json convert
-        string saveValue = LitJson.JsonMapper.ToJson(saveData);
+        string saveValue = JsonMapper.ToJson(saveData);
 
         //save to local storage
         PlayerPrefs.SetString("SDC", saveValue);
