@@ -10,13 +10,13 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// J2 play, J3 clear a level, J4 level select, J5 restart, J6 hint and J7 previous/next level:
+/// Play, clear a level, level select, restart, hint and previous/next level:
 /// levels of src/4.Etc/MapData.txt played by their hint marks, and small boards of the tests' own
 /// for the rules of the event ring.
 /// </summary>
 public class PlayTest : SceneTest
 {
-    // ----------------------------------------------------------------- J2 play
+    // ----------------------------------------------------------------- play
 
     [Fact]
     public void ATapRipplesOutRingByRingAndLevelOneClearsItsTwoOnes()
@@ -133,7 +133,7 @@ public class PlayTest : SceneTest
         Assert.Equal(new[] { ". . . . 5", ". . . . ." }, Host.Board().Skip(3));
     }
 
-    // ----------------------------------------------------------------- J3 clear a level
+    // ----------------------------------------------------------------- clear a level
 
     [Fact]
     public void ClearingLevelOnePaysGoldSavesTheBestLevelAndFliesInLevelTwo()
@@ -191,7 +191,7 @@ public class PlayTest : SceneTest
         Assert.Equal(220, SaveData.bestLevel);
     }
 
-    // ----------------------------------------------------------------- J4 level select
+    // ----------------------------------------------------------------- level select
 
     [Fact]
     public void LevelSelectLoadsLowerLevelsFreeAndTheBestLevelForAResetCharge()
@@ -235,7 +235,7 @@ public class PlayTest : SceneTest
         Assert.Equal(1, Interstitials());
     }
 
-    // ----------------------------------------------------------------- J5 restart
+    // ----------------------------------------------------------------- restart
 
     [Fact]
     public void RestartReloadsTheShownLevelAndLocksResetForThreeSeconds()
@@ -277,7 +277,7 @@ public class PlayTest : SceneTest
         Assert.Equal(Expected(14), Host.Board());
     }
 
-    // ----------------------------------------------------------------- J6 hint
+    // ----------------------------------------------------------------- hint
 
     [Fact]
     public void HintShowsTheNextMarkOnItsCellForACharge()
@@ -313,7 +313,7 @@ public class PlayTest : SceneTest
         Assert.Equal(1, Interstitials());
     }
 
-    // ----------------------------------------------------------------- J7 previous/next level
+    // ----------------------------------------------------------------- previous/next level
 
     [Fact]
     public void TheArrowsMoveOneLevelWithinOneAndTheBestLevel()
