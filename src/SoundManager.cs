@@ -45,9 +45,9 @@ public class SoundManager : MonoBehaviour
         //sound set
         if (PlayerPrefs.HasKey("Sound"))
         {
-            int sound = PlayerPrefs.GetInt("Sound");
+            int soundSetting = PlayerPrefs.GetInt("Sound");
 
-            if (sound == 0)
+            if (soundSetting == 0)
             {
                 isOnFx = false;
             }
@@ -60,11 +60,11 @@ public class SoundManager : MonoBehaviour
         //music set
         if (PlayerPrefs.HasKey("Music"))
         {
-            int music = PlayerPrefs.GetInt("Music");
+            int musicSetting = PlayerPrefs.GetInt("Music");
 
-            if (music == 0)
+            if (musicSetting == 0)
             {
-                this.music.Stop();
+                music.Stop();
                 isOnMusic = false;
             }
             //default value
@@ -85,18 +85,18 @@ public class SoundManager : MonoBehaviour
     #region AudioSource
     public void SoundSave()
     {
-        Transform b = GameObject.Find("CanvasGameUI").transform.Find("SettingWindow").Find("Sound").Find("Image");
+        Transform offImage = GameObject.Find("CanvasGameUI").transform.Find("SettingWindow").Find("Sound").Find("Image");
         int i = 1;
-        if (b.gameObject.activeSelf == true)
+        if (offImage.gameObject.activeSelf == true)
         {
-            b.gameObject.SetActive(false);
+            offImage.gameObject.SetActive(false);
             i = 1;
 
             isOnFx = true;
         }
         else
         {
-            b.gameObject.SetActive(true);
+            offImage.gameObject.SetActive(true);
             i = 0;
 
             isOnFx = false;
@@ -106,11 +106,11 @@ public class SoundManager : MonoBehaviour
 
     public void MusicSave()
     {
-        Transform b = GameObject.Find("CanvasGameUI").transform.Find("SettingWindow").Find("Music").Find("Image");
+        Transform offImage = GameObject.Find("CanvasGameUI").transform.Find("SettingWindow").Find("Music").Find("Image");
         int i = 1;
-        if (b.gameObject.activeSelf == true)
+        if (offImage.gameObject.activeSelf == true)
         {
-            b.gameObject.SetActive(false);
+            offImage.gameObject.SetActive(false);
             i = 1;
             music.Play();
 
@@ -118,7 +118,7 @@ public class SoundManager : MonoBehaviour
         }
         else
         {
-            b.gameObject.SetActive(true);
+            offImage.gameObject.SetActive(true);
             i = 0;
             music.Stop();
 
